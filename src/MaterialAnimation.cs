@@ -34,7 +34,7 @@ public class MaterialAnimation : MonoBehaviour
         {
             // The offset is taken once on the first enable, so re-enabling later does not restart
             // the curve.
-            timeOffset = Time.time;
+            timeOffset = AudioTime.Time();
             playOnEnable = false;
         }
     }
@@ -50,9 +50,9 @@ public class MaterialAnimation : MonoBehaviour
             if ( keys[i+1].time + timeOffset > AudioTime.Time() )
             {
                 float duration = keys[i+1].time - keys[i].time;
-                // The elapsed time comes from Time.time while the segment is chosen by audio time.
+                // The elapsed time comes from the same audio clock that chose the segment.
                 // For example, keys at 0 and 2 with the offset at 0 and 1.0s elapsed give t = 0.5.
-                float current  = Time.time - timeOffset - keys[i].time;
+                float current  = AudioTime.Time() - timeOffset - keys[i].time;
                 float t = (current) / duration;
 
                 if ( type == TYPE.Float )
