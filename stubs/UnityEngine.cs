@@ -171,7 +171,7 @@ public static class Engine
         foreach (var o in objects)
             foreach (var b in o.components.OfType<MonoBehaviour>().ToArray())
                 if (b.enabled && o.activeInHierarchy) Call(b, "Update");
-        foreach (var b in Camera.main?.gameObject.components.OfType<MonoBehaviour>().ToArray() ?? [])
+        foreach (var b in Camera.main.gameObject.components.OfType<MonoBehaviour>().ToArray())
             if (b.enabled) Call(b, "OnRenderImage", screen, screen);
         keys.Clear();
     }
