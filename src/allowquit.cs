@@ -3,19 +3,21 @@ using UnityEngine;
 public class allowquit : MonoBehaviour
 {
     public GameObject target;
+    bool init = false;
 
     public void Update()
     {
         AudioSource src = target.GetComponent<AudioSource>();
         float t = src.time;
 
-        // Audio time is 0 before playback starts, so this quits on the first frame unless the
-        // music is already playing.
-        if ( t == 0.0f || !src.isPlaying)
+        // Quitting on t == 0 applies only after playback has been seen once.
+        if ( init && ( t == 0.0f || !src.isPlaying) )
             Application.Quit();
 
         if (Input.GetKey(KeyCode.Escape))
           Application.Quit();
 
+        if ( t > 0.0f )
+            init = true;
     }
 }

@@ -144,6 +144,7 @@ public class DemoTests
         music.clip.length = 1;
         music.Play();
         new GameObject("shoutouts").AddComponent<allowquit>().target = cam;
+        Engine.Frame(0);
         Run(0.75f);
         AssertQuitsOnEscapeThenAtTheEnd(0.25f);
     }
