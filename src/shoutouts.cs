@@ -27,7 +27,7 @@ public class shoutouts : MonoBehaviour
         // example, with duration 4 at 10s, child 2 is shown at a fraction of 0.5.
         float dt = (Time.time - t)/duration;
         int   index = (int)dt;
-        dt -= (float)index;
+        dt -= index;
 
         // After the last child, plays the closing animation and stops updating.
         if ( index > transform.childCount - 1 )
