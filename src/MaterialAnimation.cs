@@ -53,7 +53,7 @@ public class MaterialAnimation : MonoBehaviour
                 // The elapsed time comes from the same audio clock that chose the segment.
                 // For example, keys at 0 and 2 with the offset at 0 and 1.0s elapsed give t = 0.5.
                 float current  = AudioTime.Time() - timeOffset - keys[i].time;
-                float t = (current) / duration;
+                float t = current / duration;
 
                 if ( type == TYPE.Float )
                     target.SetFloat( attr, (keys[i+1].fVal-keys[i].fVal)*t + keys[i].fVal );
